@@ -1,0 +1,8 @@
+using UnityEngine;
+
+
+[System.Serializable]
+public enum SplineType{
+	CatmullRom=0,
+	Cardinal=1
+}
