@@ -108,7 +108,7 @@ public class Spline
 		if(index>=points.Length){
 			var newpts=new BezierPoint[index+1];
 			for(var a=0;a<newpts.Length;a++){
-				newpts[a]=new BezierPoint(pointPos,pointPos);
+				newpts[a]=a<points.Length?points[a]:new BezierPoint(pointPos,pointPos);
 			}
 			points=newpts;
 		}else{
@@ -120,7 +120,7 @@ public class Spline
 		if(index>=points.Length){
 			var newpts=new BezierPoint[index+1];
 			for(var a=0;a<newpts.Length;a++){
-				newpts[a]=new BezierPoint(p);
+				newpts[a]=a<points.Length?points[a]:new BezierPoint(p);
 			}
 			points=newpts;
 		}else{
@@ -565,7 +565,7 @@ public class Spline
 				PrevPos = points[i-1].position;
 			} else {
 				if ((i+1)<points.Length) {
-					PrevPos = points[i].position + (points[i+1].position-points[i].position);
+					PrevPos = points[i].position + (points[i].position-points[i+1].position);
 				} else {
 					PrevPos = points[i].position;
 				}

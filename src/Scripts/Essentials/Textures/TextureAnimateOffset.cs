@@ -58,9 +58,9 @@ public class TextureAnimateOffset : MonoBehaviour{
 						this.renderer.materials[ma.affectedMaterial].SetTextureOffset(ma.subTexture, ma.offset+ma.movement);
 					}
 				}else if(projector){
-					projector.renderer.materials[ma.affectedMaterial].SetTextureOffset(aTex, ma.offset+ma.movement);
+					projector.material.SetTextureOffset(aTex, ma.offset+ma.movement);
 					if(ma.lastScale!=ma.scale){
-						this.renderer.materials[0].SetTextureScale(aTex,ma.scale);
+						projector.material.SetTextureScale(aTex,ma.scale);
 						ma.lastScale=ma.scale;
 					}
 				}

@@ -21,6 +21,19 @@ public class PathSystem : MonoBehaviour
 		channel = -1;
 	}
 
+	public virtual void Update()
+	{
+		path.ConstructSpline();
+		path.spline.BakeLengths();
+		for (int i = 0; i < subPaths.Length; i++)
+		{
+			subPaths[i].parentPath = path;
+			subPaths[i].ConstructSpline();
+			subPaths[i].spline.BakeLengths();
+			subPaths[i].BakeLengths();
+		}
+	}
+
 	public virtual Vector3[] ReturnPathSampled(float step)
 	{
 		Vector3[] samples = new Vector3[(int)(Mathf.Round(1f / step) + 1)];
@@ -68,7 +81,7 @@ public class PathSystem : MonoBehaviour
 		List<int> channels = new List<int>();
 		int found = 0;
 		int end;
-		end = ((maxMove > 0) ? Mathf.Clamp(maxMove, 0, path.points.Length - 1 - currentPoint) : path.points.Length);
+		end = ((maxMove > 0) ? currentPoint + Mathf.Clamp(maxMove, 0, path.points.Length - 1 - currentPoint) : path.points.Length);
 		for (int i = currentPoint; i < end; i++)
 		{
 			if (i == currentPoint)
@@ -84,7 +97,7 @@ public class PathSystem : MonoBehaviour
 				if (subPaths[j].startPoint == i)
 				{
 					found++;
-					channels.Add(i);
+					channels.Add(j);
 				}
 			}
 		}

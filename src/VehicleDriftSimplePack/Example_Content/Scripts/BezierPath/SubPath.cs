@@ -35,6 +35,7 @@ public class SubPath : Path
 			initialized = true;
 		}
 		points = new BezierPoint[0];
+		parentPath = parent;
 		startPoint = Mathf.Clamp(start, 0, parent.points.Length - 1);
 		endPoint = Mathf.Clamp(end, startPoint, parent.points.Length - 1);
 	}
