@@ -14,7 +14,7 @@ public class PathSystemTests
 	{
 		Path road = Straight(Vector3.zero).path;
 		SubPath lane = new SubPath(road, 1, 3);
-		lane.points = new[] { new BezierPoint(new Vector3(20, 0, 4), new Vector3(20, 0, 4)) };
+		lane.points = Scene.Points(new Vector3(20, 0, 4));
 		lane.ConstructSpline();
 		lane.spline.BakeLengths();
 		lane.BakeLengths();

@@ -8,12 +8,17 @@ using Xunit;
 // Builds scenes as a user does in Unity's editor: objects, components and the fields set in the Inspector.
 static class Scene
 {
+	public static BezierPoint[] Points(params Vector3[] positions)
+	{
+		return Array.ConvertAll(positions, p => new BezierPoint(p, p));
+	}
+
 	public static PathSystem Road(Vector3 position, params Vector3[] points)
 	{
 		PathSystem system = new GameObject().AddComponent<PathSystem>();
 		system.transform.position = position;
 		system.path = new Path();
-		system.path.points = Array.ConvertAll(points, p => new BezierPoint(p, p));
+		system.path.points = Points(points);
 		system.subPaths = new SubPath[0];
 		system.Update();
 		return system;
@@ -22,7 +27,7 @@ static class Scene
 	public static SubPath Lane(PathSystem system, int start, int end, params Vector3[] points)
 	{
 		SubPath lane = new SubPath(system.path, start, end);
-		lane.points = Array.ConvertAll(points, p => new BezierPoint(p, p));
+		lane.points = Points(points);
 		system.subPaths = new SubPath[] { lane };
 		system.Update();
 		return lane;

@@ -114,7 +114,7 @@ public class SplineTests
 	public void A_closed_catmull_rom_loop_rounds_the_corner_at_its_start()
 	{
 		Path path = new Path();
-		path.points = System.Array.ConvertAll(new[] { new Vector3(0, 0, 0), new Vector3(10, 0, 0), new Vector3(10, 0, 10), new Vector3(0, 0, 10), Vector3.up }, p => new BezierPoint(p, p));
+		path.points = Scene.Points(new Vector3(0, 0, 0), new Vector3(10, 0, 0), new Vector3(10, 0, 10), new Vector3(0, 0, 10), Vector3.up);
 		path.Close();
 		path.ConstructSpline();
 		Assert.True(path.IsClosed());

@@ -20,12 +20,11 @@ namespace UnityEngine
 	public class Collision
 	{
 		public readonly GameObject gameObject;
-		public readonly Transform transform;
+		public Transform transform => gameObject.transform;
 
 		public Collision(GameObject other)
 		{
 			gameObject = other;
-			transform = other.transform;
 		}
 	}
 
