@@ -39,10 +39,13 @@ public class ComponentTests
 		PathSystem second = Road(100);
 		first.nextSystem = second;
 		second.prevSystem = first;
+		Scene.Lane(first, 2, 4, new Vector3(75, 0, 8));
 		PathSystemFollower car = Scene.Car(first, new Vector3(90, 0, 0), Quaternion.LookRotation(Vector3.right));
 		car.Start();
+		car.channel = 0;
 		Frames(car, 100);
 		Assert.Same(second, car.path);
+		Assert.Equal(-1, car.channel);
 		Scene.Near(new Vector3(110, 0, 0), car.transform.position, 0.5f);
 	}
 
@@ -74,15 +77,21 @@ public class ComponentTests
 		PathSystem second = Road(100);
 		first.nextSystem = second;
 		second.prevSystem = first;
+		Scene.Lane(first, 2, 4, new Vector3(75, 0, 8));
 		PathSystemFollower car = Scene.Car(first, Vector3.zero, Quaternion.LookRotation(Vector3.right));
 		car.SetPath(first, 0);
 		Assert.Equal(0.3f, car.Advance(30, 0.01f), 3);
 		Scene.Near(new Vector3(30, 0, 0), car.transform.position);
 		Assert.False(car.IsDone());
+		car.channel = 0;
 		Assert.Equal(1f, car.Advance(1000, 0.01f));
 		Assert.Same(second, car.path);
+		Assert.Equal(-1, car.channel);
 		Scene.Near(new Vector3(200, 0, 0), car.transform.position);
 		Assert.True(car.IsDone());
+		car.SetPath(second, 0);
+		Assert.Equal(0f, car.Advance(0.5f, 0.01f));
+		Assert.Same(second, car.path);
 	}
 
 	[Fact]

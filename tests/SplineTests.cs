@@ -69,6 +69,13 @@ public class SplineTests
 		spline.ClearBake();
 		Assert.False(spline.IsBaked());
 		Scene.Near(curved, spline.Walk(0.5f).point);
+		Spline u = Make(SplineType.Cardinal, new Vector3(0, 0, 0), new Vector3(10, 0, 0), new Vector3(10, 0, 10), new Vector3(20, 0, 10), new Vector3(20, 0, 0), new Vector3(30, 0, 0));
+		u.BakePoints(0.1f, 0.5f);
+		foreach (BezierPoint p in u.points)
+		{
+			Assert.Contains(u.GetBakedPoints(), b => Vector3.Distance(b.position, p.position) < 0.01f);
+		}
+		Assert.Equal(50f, u.GetLength(), 1);
 	}
 
 	[Fact]

@@ -148,7 +148,7 @@ public class Spline
 	}
 	
 	public virtual void BakePoints(float walkStep,float minDistance){
-		fullLength = minDistance;
+		fullLength=0;
 		var amount=Mathf.RoundToInt(1f/walkStep);
 		bakedPoints=new BezierPoint[0];
 		var baked=new List<Vector3>();
@@ -168,10 +168,10 @@ public class Spline
 		for(var a=2;a<baked.Count-1;a++){
 			var pos1=baked[a-1];
 			var pos2=baked[a-2];
-			var dir1=Vector3.Normalize(pos.point-pos1);
+			var dir1=Vector3.Normalize(baked[a]-pos1);
 			var dir2=Vector3.Normalize(pos1-pos2);
 			if(Vector3.Dot(dir1,dir2)>=1-walkStep/2f){
-				removeIndices.Add(a);
+				removeIndices.Add(a-1);
 			}
 		}
 		for(var a=removeIndices.Count-1;a>=0;a--){
@@ -185,6 +185,7 @@ public class Spline
 		for(var a=bakedPoints.Length-1;a>=1;a--){
 			var dist=Vector3.Distance(bakedPoints[a].position,bakedPoints[a-1].position);
 			bakedPoints[a-1].bakedLength=dist;
+			fullLength+=dist;
 			bakedPoints[a].radius=rads[a];
 		}
 	}

@@ -189,6 +189,7 @@ public class PathSystemFollower : MonoBehaviour
 				if ((bool)path.nextSystem && !path.path.spline.closed)
 				{
 					path = path.nextSystem;
+					channel = Mathf.Clamp(channel, -1, path.subPaths.Length - 1);
 				}
 				followPercent--;
 			}
@@ -198,6 +199,7 @@ public class PathSystemFollower : MonoBehaviour
 			if ((bool)path.prevSystem && !path.path.spline.closed)
 			{
 				path = path.prevSystem;
+				channel = Mathf.Clamp(channel, -1, path.subPaths.Length - 1);
 			}
 			followPercent++;
 		}
@@ -299,15 +301,17 @@ public class PathSystemFollower : MonoBehaviour
 			}
 		}
 		followPercent = result;
-		if (followPercent == 1f && (bool)path.nextSystem)
+		if (followPercent == 1f && (bool)path.nextSystem && followDirection > 0)
 		{
 			path = path.nextSystem;
+			channel = Mathf.Clamp(channel, -1, path.subPaths.Length - 1);
 			followPercent = 0f;
 			result = Advance(distance - travelled, step);
 		}
-		else if (followPercent == 0f && (bool)path.prevSystem)
+		else if (followPercent == 0f && (bool)path.prevSystem && followDirection < 0)
 		{
 			path = path.prevSystem;
+			channel = Mathf.Clamp(channel, -1, path.subPaths.Length - 1);
 			followPercent = 1f;
 			result = Advance(distance - travelled, step);
 		}
