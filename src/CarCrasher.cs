@@ -14,7 +14,7 @@ public class CarCrasher : MonoBehaviour
 	public virtual void Crash(Vector3 vel)
 	{
 		PathSystemFollower pathSystemFollower = (PathSystemFollower)GetComponent(typeof(PathSystemFollower));
-		if ((bool)pathSystemFollower)
+		if (pathSystemFollower)
 		{
 			pathSystemFollower.autoMove = false;
 			pathSystemFollower.rigidbody.isKinematic = false;

@@ -23,7 +23,7 @@ public class ParticleFader : MonoBehaviour
 
 	public virtual void Update()
 	{
-		if ((bool)vehicle)
+		if (vehicle)
 		{
 			float distance = Vector3.Distance(vehicle.position, transform.position);
 			ParticleSystem.Particle[] particles = new ParticleSystem.Particle[sys.particleCount + 1];

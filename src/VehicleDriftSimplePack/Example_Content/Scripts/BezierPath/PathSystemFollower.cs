@@ -92,7 +92,7 @@ public class PathSystemFollower : MonoBehaviour
 		{
 			Follow(followSpeed);
 		}
-		if ((bool)bridge)
+		if (bridge)
 		{
 			bridge.speed = followSpeed;
 		}
@@ -105,7 +105,7 @@ public class PathSystemFollower : MonoBehaviour
 			return;
 		}
 		PathSystemFollower pathSystemFollower = (PathSystemFollower)col.gameObject.GetComponent(typeof(PathSystemFollower));
-		if ((bool)pathSystemFollower && transform.InverseTransformPoint(col.transform.position).z > 0)
+		if (pathSystemFollower && transform.InverseTransformPoint(col.transform.position).z > 0)
 		{
 			if (!pathSystemFollower.crashPause)
 			{
@@ -117,8 +117,8 @@ public class PathSystemFollower : MonoBehaviour
 	public virtual bool CanChangeChannel()
 	{
 		bool result = false;
-		float span = (float)(path.subPaths[channel].endPoint - path.subPaths[channel].startPoint) / ((float)path.path.points.Length - 1f);
-		float start = (float)path.subPaths[channel].startPoint / ((float)path.path.points.Length - 1f);
+		float span = (path.subPaths[channel].endPoint - path.subPaths[channel].startPoint) / (path.path.points.Length - 1f);
+		float start = path.subPaths[channel].startPoint / (path.path.points.Length - 1f);
 		float localPercent = (followPercent - start) / span;
 		if (!(localPercent > 0f) || !(localPercent <= 1f))
 		{
@@ -143,7 +143,7 @@ public class PathSystemFollower : MonoBehaviour
 		{
 			followDirection = 1;
 		}
-		float delta = speed * Time.deltaTime * (float)followDirection;
+		float delta = speed * Time.deltaTime * followDirection;
 		float fullLength = default(float);
 		float segmentLength = default(float);
 		float localPercent = 0f;
@@ -151,8 +151,8 @@ public class PathSystemFollower : MonoBehaviour
 		if (channel >= 0)
 		{
 			fullLength = path.subPaths[channel].fullLength;
-			float span = (float)(path.subPaths[channel].endPoint - path.subPaths[channel].startPoint) / ((float)path.path.points.Length - 1f);
-			float start = (float)path.subPaths[channel].startPoint / ((float)path.path.points.Length - 1f);
+			float span = (path.subPaths[channel].endPoint - path.subPaths[channel].startPoint) / (path.path.points.Length - 1f);
+			float start = path.subPaths[channel].startPoint / (path.path.points.Length - 1f);
 			localPercent = (followPercent - start) / span;
 			if (!(localPercent <= 0f) && !(localPercent > 1f))
 			{
@@ -186,7 +186,7 @@ public class PathSystemFollower : MonoBehaviour
 		{
 			if (!(followPercent <= 1f))
 			{
-				if ((bool)path.nextSystem && !path.path.spline.closed)
+				if (path.nextSystem && !path.path.spline.closed)
 				{
 					path = path.nextSystem;
 					channel = Mathf.Clamp(channel, -1, path.subPaths.Length - 1);
@@ -196,7 +196,7 @@ public class PathSystemFollower : MonoBehaviour
 		}
 		else if (!(followPercent >= 0f))
 		{
-			if ((bool)path.prevSystem && !path.path.spline.closed)
+			if (path.prevSystem && !path.path.spline.closed)
 			{
 				path = path.prevSystem;
 				channel = Mathf.Clamp(channel, -1, path.subPaths.Length - 1);
@@ -228,13 +228,13 @@ public class PathSystemFollower : MonoBehaviour
 				index = Mathf.Clamp(startIndex, 0, sampleCount);
 				while (index <= sampleCount)
 				{
-					sample = path.subPaths[channel].Walk((float)index * 1f / (float)sampleCount);
+					sample = path.subPaths[channel].Walk(index * 1f / sampleCount);
 					stepDistance = Vector3.Distance(sample.point, lastPoint);
 					lastPoint = sample.point;
 					if (!(travelled + stepDistance > distance))
 					{
 						travelled += stepDistance;
-						result = (float)index * 1f / (float)sampleCount;
+						result = index * 1f / sampleCount;
 						index++;
 						continue;
 					}
@@ -246,13 +246,13 @@ public class PathSystemFollower : MonoBehaviour
 				index = Mathf.Clamp(startIndex, 0, sampleCount);
 				while (index >= 0)
 				{
-					sample = path.subPaths[channel].Walk((float)index * 1f / (float)sampleCount);
+					sample = path.subPaths[channel].Walk(index * 1f / sampleCount);
 					stepDistance = Vector3.Distance(sample.point, lastPoint);
 					lastPoint = sample.point;
 					if (!(travelled + stepDistance > distance))
 					{
 						travelled += stepDistance;
-						result = (float)index * 1f / (float)sampleCount;
+						result = index * 1f / sampleCount;
 						index += -1;
 						continue;
 					}
@@ -268,13 +268,13 @@ public class PathSystemFollower : MonoBehaviour
 				index = Mathf.Clamp(startIndex, 0, sampleCount);
 				while (index <= sampleCount)
 				{
-					sample = path.path.spline.Walk((float)index * 1f / (float)sampleCount);
+					sample = path.path.spline.Walk(index * 1f / sampleCount);
 					stepDistance = Vector3.Distance(sample.point, lastPoint);
 					lastPoint = sample.point;
 					if (!(travelled + stepDistance > distance))
 					{
 						travelled += stepDistance;
-						result = (float)index * 1f / (float)sampleCount;
+						result = index * 1f / sampleCount;
 						index++;
 						continue;
 					}
@@ -286,13 +286,13 @@ public class PathSystemFollower : MonoBehaviour
 				index = Mathf.Clamp(startIndex, 0, sampleCount);
 				while (index >= 0)
 				{
-					sample = path.path.spline.Walk((float)index * 1f / (float)sampleCount);
+					sample = path.path.spline.Walk(index * 1f / sampleCount);
 					stepDistance = Vector3.Distance(sample.point, lastPoint);
 					lastPoint = sample.point;
 					if (!(travelled + stepDistance > distance))
 					{
 						travelled += stepDistance;
-						result = (float)index * 1f / (float)sampleCount;
+						result = index * 1f / sampleCount;
 						index += -1;
 						continue;
 					}
@@ -301,14 +301,14 @@ public class PathSystemFollower : MonoBehaviour
 			}
 		}
 		followPercent = result;
-		if (followPercent == 1f && (bool)path.nextSystem && followDirection > 0)
+		if (followPercent == 1f && path.nextSystem && followDirection > 0)
 		{
 			path = path.nextSystem;
 			channel = Mathf.Clamp(channel, -1, path.subPaths.Length - 1);
 			followPercent = 0f;
 			result = Advance(distance - travelled, step);
 		}
-		else if (followPercent == 0f && (bool)path.prevSystem && followDirection < 0)
+		else if (followPercent == 0f && path.prevSystem && followDirection < 0)
 		{
 			path = path.prevSystem;
 			channel = Mathf.Clamp(channel, -1, path.subPaths.Length - 1);
@@ -371,8 +371,8 @@ public class PathSystemFollower : MonoBehaviour
 		float bestPercent = 0f;
 		if (path.subPaths.Length > 0)
 		{
-			int stepsPerPoint = Mathf.FloorToInt((float)steps * 1f / ((float)path.path.spline.points.Length * 1f));
-			int nearestPoint = Mathf.RoundToInt(((float)path.path.spline.points.Length - 1f) * followPercent);
+			int stepsPerPoint = Mathf.FloorToInt(steps * 1f / (path.path.spline.points.Length * 1f));
+			int nearestPoint = Mathf.RoundToInt((path.path.spline.points.Length - 1f) * followPercent);
 			int subSteps = 0;
 			float bestDistance = float.PositiveInfinity;
 			float subPercent = 0f;
@@ -396,16 +396,16 @@ public class PathSystemFollower : MonoBehaviour
 		channel = bestChannel;
 		if (bestChannel >= 0)
 		{
-			float span = (float)(path.subPaths[bestChannel].endPoint - path.subPaths[bestChannel].startPoint) / ((float)path.path.points.Length - 1f);
-			float start = (float)path.subPaths[bestChannel].startPoint / ((float)path.path.points.Length - 1f);
+			float span = (path.subPaths[bestChannel].endPoint - path.subPaths[bestChannel].startPoint) / (path.path.points.Length - 1f);
+			float start = path.subPaths[bestChannel].startPoint / (path.path.points.Length - 1f);
 			followPercent = start + span * bestPercent;
 		}
-		if (checkOtherPaths && followPercent == 0f && (bool)path.prevSystem)
+		if (checkOtherPaths && followPercent == 0f && path.prevSystem)
 		{
 			path = path.prevSystem;
 			Project(point, steps, false);
 		}
-		else if (checkOtherPaths && followPercent == 1f && (bool)path.nextSystem)
+		else if (checkOtherPaths && followPercent == 1f && path.nextSystem)
 		{
 			path = path.nextSystem;
 			Project(point, steps, false);
@@ -431,8 +431,8 @@ public class PathSystemFollower : MonoBehaviour
 		float bestPercent = 0f;
 		if (path.subPaths.Length > 0)
 		{
-			int stepsPerPoint = Mathf.FloorToInt((float)steps * 1f / ((float)path.path.spline.points.Length * 1f));
-			int nearestPoint = Mathf.RoundToInt(((float)path.path.spline.points.Length - 1f) * followPercent);
+			int stepsPerPoint = Mathf.FloorToInt(steps * 1f / (path.path.spline.points.Length * 1f));
+			int nearestPoint = Mathf.RoundToInt((path.path.spline.points.Length - 1f) * followPercent);
 			int subSteps = 0;
 			float bestDistance = float.PositiveInfinity;
 			float subPercent = 0f;
@@ -456,16 +456,16 @@ public class PathSystemFollower : MonoBehaviour
 		channel = bestChannel;
 		if (bestChannel >= 0)
 		{
-			float span = (float)(path.subPaths[bestChannel].endPoint - path.subPaths[bestChannel].startPoint) / ((float)path.path.points.Length - 1f);
-			float start = (float)path.subPaths[bestChannel].startPoint / ((float)path.path.points.Length - 1f);
+			float span = (path.subPaths[bestChannel].endPoint - path.subPaths[bestChannel].startPoint) / (path.path.points.Length - 1f);
+			float start = path.subPaths[bestChannel].startPoint / (path.path.points.Length - 1f);
 			followPercent = start + span * bestPercent;
 		}
-		if (checkOtherPaths && followPercent == 0f && (bool)path.prevSystem)
+		if (checkOtherPaths && followPercent == 0f && path.prevSystem)
 		{
 			path = path.prevSystem;
 			Project(point, steps, false);
 		}
-		else if (checkOtherPaths && followPercent == 1f && (bool)path.nextSystem)
+		else if (checkOtherPaths && followPercent == 1f && path.nextSystem)
 		{
 			path = path.nextSystem;
 			Project(point, steps, false);
@@ -491,9 +491,9 @@ public class PathSystemFollower : MonoBehaviour
 		float bestPercent = 0f;
 		if (path.subPaths.Length > 0)
 		{
-			int stepsPerPoint = Mathf.FloorToInt((float)steps * 1f / ((float)path.path.spline.points.Length * 1f));
+			int stepsPerPoint = Mathf.FloorToInt(steps * 1f / (path.path.spline.points.Length * 1f));
 			int nearestPoint = 0;
-			nearestPoint = Mathf.RoundToInt(((float)path.path.spline.points.Length - 1f) * followPercent);
+			nearestPoint = Mathf.RoundToInt((path.path.spline.points.Length - 1f) * followPercent);
 			int subSteps = 0;
 			float bestDistance = float.PositiveInfinity;
 			float subPercent = 0f;
@@ -517,16 +517,16 @@ public class PathSystemFollower : MonoBehaviour
 		channel = bestChannel;
 		if (bestChannel >= 0 && path.subPaths.Length > 0)
 		{
-			float span = (float)(path.subPaths[bestChannel].endPoint - path.subPaths[bestChannel].startPoint) / ((float)path.path.points.Length - 1f);
-			float start = (float)path.subPaths[bestChannel].startPoint / ((float)path.path.points.Length - 1f);
+			float span = (path.subPaths[bestChannel].endPoint - path.subPaths[bestChannel].startPoint) / (path.path.points.Length - 1f);
+			float start = path.subPaths[bestChannel].startPoint / (path.path.points.Length - 1f);
 			followPercent = start + span * bestPercent;
 		}
-		if (checkOtherPaths && followPercent == 0f && (bool)path.prevSystem)
+		if (checkOtherPaths && followPercent == 0f && path.prevSystem)
 		{
 			path = path.prevSystem;
 			ProjectPrecise(point, steps, false);
 		}
-		else if (checkOtherPaths && followPercent == 1f && (bool)path.nextSystem)
+		else if (checkOtherPaths && followPercent == 1f && path.nextSystem)
 		{
 			path = path.nextSystem;
 			ProjectPrecise(point, steps, false);

@@ -73,8 +73,8 @@ public class SubPath : Path
 
 	public override SplineResult Walk(float percent)
 	{
-		float span = (float)(endPoint - startPoint) / ((float)parentPath.points.Length - 1f);
-		float start = (float)startPoint / ((float)parentPath.points.Length - 1f);
+		float span = (endPoint - startPoint) / (parentPath.points.Length - 1f);
+		float start = startPoint / (parentPath.points.Length - 1f);
 		float localPercent = (percent - start) / span;
 		SplineResult result = null;
 		if (!(localPercent <= 0f) && !(localPercent > 1f))
