@@ -80,8 +80,7 @@ public class PathSystem : MonoBehaviour
 		currentPoint = Mathf.Clamp(currentPoint, 0, path.points.Length - 1);
 		List<int> channels = new List<int>();
 		int found = 0;
-		int end;
-		end = ((maxMove > 0) ? currentPoint + Mathf.Clamp(maxMove, 0, path.points.Length - 1 - currentPoint) : path.points.Length);
+		int end = ((maxMove > 0) ? currentPoint + Mathf.Clamp(maxMove, 0, path.points.Length - 1 - currentPoint) : path.points.Length);
 		for (int i = currentPoint; i < end; i++)
 		{
 			if (i == currentPoint)

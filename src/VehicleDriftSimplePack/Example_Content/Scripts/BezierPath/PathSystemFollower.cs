@@ -144,8 +144,8 @@ public class PathSystemFollower : MonoBehaviour
 			followDirection = 1;
 		}
 		float delta = speed * Time.deltaTime * followDirection;
-		float fullLength = default(float);
-		float segmentLength = default(float);
+		float fullLength = 0f;
+		float segmentLength = 0f;
 		float localPercent = 0f;
 		float speedMultiplier;
 		if (channel >= 0)
@@ -253,7 +253,7 @@ public class PathSystemFollower : MonoBehaviour
 					{
 						travelled += stepDistance;
 						result = index * 1f / sampleCount;
-						index += -1;
+						index--;
 						continue;
 					}
 					break;
@@ -293,7 +293,7 @@ public class PathSystemFollower : MonoBehaviour
 					{
 						travelled += stepDistance;
 						result = index * 1f / sampleCount;
-						index += -1;
+						index--;
 						continue;
 					}
 					break;
@@ -492,8 +492,7 @@ public class PathSystemFollower : MonoBehaviour
 		if (path.subPaths.Length > 0)
 		{
 			int stepsPerPoint = Mathf.FloorToInt(steps * 1f / (path.path.spline.points.Length * 1f));
-			int nearestPoint = 0;
-			nearestPoint = Mathf.RoundToInt((path.path.spline.points.Length - 1f) * followPercent);
+			int nearestPoint = Mathf.RoundToInt((path.path.spline.points.Length - 1f) * followPercent);
 			int subSteps = 0;
 			float bestDistance = float.PositiveInfinity;
 			float subPercent = 0f;
